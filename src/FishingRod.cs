@@ -55,7 +55,9 @@ public class FishingRod : MonoBehaviour {
             isHook = false;
             isAnimatdFishLine = true;
             deltaZ = 0;
-            transform.Rotate(0, 0, 0);
+            // Back at rest; the turn below would tilt it one step past.
+            transform.rotation = Quaternion.Euler(0, 0, 0);
+            return;
         }
 
         //ExtraHook
