@@ -137,8 +137,8 @@ namespace UnityEngine
     {
         internal readonly List<Transform> children = new List<Transform>();
         private Transform parentTransform;
-        public Vector3 localPosition;
-        public Quaternion localRotation = Quaternion.identity;
+        internal Vector3 localPosition;
+        internal Quaternion localRotation = Quaternion.identity;
 
         public Vector3 position
         {
