@@ -177,8 +177,13 @@ namespace UnityEngine
             newParent?.children.Add(this);
         }
 
-        // A copy of the children, so that a loop may reparent or destroy them.
-        public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
+        // Walks the children by index, as the engine does: a child moved away during the loop
+        // shifts the next one into its place.
+        public IEnumerator GetEnumerator()
+        {
+            for (var i = 0; i < children.Count; i++)
+                yield return children[i];
+        }
 
         public void Translate(float x, float y, float z) => position += rotation * new Vector3(x, y, z);
 
