@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Vuforia;
@@ -151,7 +152,8 @@ public class Game3 : MonoBehaviour {
     void DropSomeBerries(Collider g){
         Transform parent = g.transform.parent;
         
-        foreach(Transform child in parent)
+        // A copy of the children: a berry moved off the bush would shift the next one past the loop.
+        foreach(Transform child in parent.Cast<Transform>().ToArray())
         {
             // Random.Range with ints excludes 10, so r < 3 gives a 3 in 10 chance per berry.
             int r = Random.Range(0, 10);
@@ -184,6 +186,7 @@ public class Game3 : MonoBehaviour {
         // Berries are collected before the arrow and new berries are spawned, so only old berries
         // are destroyed.
         GameObject[] berries = GameObject.FindGameObjectsWithTag("Berry");
+        Destroy(arrow);
         arrow = Instantiate(parrow) as GameObject;
         arrow.transform.SetParent(transform);
         for (int i = 0; i < berries.Length; i++)
