@@ -35,7 +35,7 @@ public class FishBehaviour : MonoBehaviour {
         if (status == 2){
             // Quaternion z component is not an angle; the swing stops once it passes 0.99, near
             // 180 degrees after about 90 frames of +2.
-            jumpPoint.transform.rotation = Quaternion.AngleAxis(transform.rotation.z + c, Vector3.forward); 
+            jumpPoint.transform.rotation = Quaternion.AngleAxis(c, Vector3.forward); 
             c += 2;
             if (jumpPoint.transform.rotation.z > 0.99f) 
             {

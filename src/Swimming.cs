@@ -10,7 +10,7 @@ public class Swimming : MonoBehaviour {
 
 	void Update () {
 		c += increment;
-		transform.rotation = Quaternion.AngleAxis (transform.rotation.y + c, Vector3.up);
+		transform.rotation = Quaternion.AngleAxis (c, Vector3.up);
 	}
 
 }
