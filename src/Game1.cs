@@ -92,9 +92,9 @@ public class Game1 : MonoBehaviour {
                         }
                     }
                     nApple++;
-                    // Win effects fire when the third apple falls; more than three of the six may
-                    // still be tapped.
-                    if (nApple >= 3)
+                    // Win effects fire once, when the third apple falls; more than three of the six
+                    // may still be tapped.
+                    if (nApple == 3)
                     {
                         SceneManager.GetComponent<SoundManager>().Play("Yay");
                         confetti.GetComponent<Confetti>().Active();
