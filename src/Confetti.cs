@@ -27,6 +27,7 @@ public class Confetti : MonoBehaviour {
 
     public void Active()
     {
+        count = 0;
         gameObject.SetActive(true);
     }
 }
