@@ -30,7 +30,7 @@ public class ShakeBush : MonoBehaviour {
 		if (isShake) {
 			if(shakeCount < MAX_SHAKE) {
 				Rotate(MaxRotation, MinRotation);
-				transform.rotation = Quaternion.AngleAxis(deltaX, Vector3.up);
+				transform.rotation = Quaternion.AngleAxis(transform.rotation.x + deltaX, Vector3.up);
 			}
 			else {
 				isShake = false;
