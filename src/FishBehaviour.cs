@@ -5,7 +5,7 @@ public class FishBehaviour : MonoBehaviour {
     public int increment = 1;
     public int status;
     public GameObject target;
-    float c;
+    float angle;
 
     public GameObject pjumpPoint;
     GameObject jumpPoint;
@@ -35,8 +35,8 @@ public class FishBehaviour : MonoBehaviour {
         if (status == 2){
             // Quaternion z component is not an angle; the swing stops once it passes 0.99, near
             // 180 degrees after about 90 frames of +2.
-            jumpPoint.transform.rotation = Quaternion.AngleAxis(c, Vector3.forward); 
-            c += 2;
+            jumpPoint.transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward); 
+            angle += 2;
             if (jumpPoint.transform.rotation.z > 0.99f) 
             {
                 status = 3;

@@ -5,12 +5,12 @@ using UnityEngine;
 
 public class Swimming : MonoBehaviour {
 
-	private int c; 
+	private int angle; 
 	public int increment = 1;
 
 	void Update () {
-		c += increment;
-		transform.rotation = Quaternion.AngleAxis (c, Vector3.up);
+		angle += increment;
+		transform.rotation = Quaternion.AngleAxis (angle, Vector3.up);
 	}
 
 }
