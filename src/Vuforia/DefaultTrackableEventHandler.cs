@@ -21,10 +21,7 @@ namespace Vuforia
         #region PRIVATE_MEMBER_VARIABLES
 
         private TrackableBehaviour mTrackableBehaviour;
-		/// <summary>
-		/// g holds the SceneManager object looked up in Start.
-		/// </summary>
-		private GameObject g, target;
+		private GameObject sceneManager, target;
         #endregion // PRIVATE_MEMBER_VARIABLES
 
         #region UNTIY_MONOBEHAVIOUR_METHODS
@@ -32,7 +29,7 @@ namespace Vuforia
         void Start()
         {	
 			// Initialization.
-			g = GameObject.FindGameObjectWithTag("SceneManager");
+			sceneManager = GameObject.FindGameObjectWithTag("SceneManager");
 			mTrackableBehaviour = GetComponent<TrackableBehaviour>();
             
             // Registration happens only when a TrackableBehaviour is on this object; without one,
@@ -63,23 +60,23 @@ namespace Vuforia
 				newStatus == TrackableBehaviour.Status.TRACKED ||
 				newStatus == TrackableBehaviour.Status.EXTENDED_TRACKED) {
 				
-				if (g.GetComponent<global::MenuHandler>().enableAR) {			// If enableAR flag in MenuHandler is true.
+				if (sceneManager.GetComponent<MenuHandler>().enableAR) {			// If enableAR flag in MenuHandler is true.
 					OnTrackingFound();											// Tracking status changes.
-					g.GetComponent<global::Tracking>().isTracking = true;
+					sceneManager.GetComponent<Tracking>().isTracking = true;
 					// TargetID comes from the ImageTargetBehaviour's target name, so this object
 					// must carry one.
-					g.GetComponent<global::Tracking>().getTargetID(
+					sceneManager.GetComponent<Tracking>().getTargetID(
 								GetComponent<ImageTargetBehaviour>().ImageTarget.Name);	// Tracking the target ID now in camera.
 				}
 				else {
 					// With AR off, renderers and colliders are left as they were and only the flag
 					// is cleared.
-					g.GetComponent<global::Tracking>().isTracking = false;
+					sceneManager.GetComponent<Tracking>().isTracking = false;
 				}
 			}
 			else {
 				OnTrackingLost();
-				g.GetComponent<global::Tracking>().isTracking = false;
+				sceneManager.GetComponent<Tracking>().isTracking = false;
 			}
         }
 
