@@ -18,12 +18,12 @@ public class Game1 : MonoBehaviour {
     private int nApple = 0;
     private bool finishGame;
     private GameObject[] aApple = new GameObject[6];
-    private GameObject t;
+    private GameObject taggedSceneManager;
 
 
 
     void Start () {
-        t = GameObject.FindGameObjectWithTag("SceneManager");
+        taggedSceneManager = GameObject.FindGameObjectWithTag("SceneManager");
         for (int i = 0; i < Apple.Length; i++)
         {
            // Keeps references to the spawned apples so CheckTracking can freeze and release them.
@@ -58,7 +58,7 @@ public class Game1 : MonoBehaviour {
     void Touching()
     {
         // Input is ignored unless card 1 is currently tracked.
-        if (t.GetComponent<Tracking>().isTracking && t.GetComponent<Tracking>().TargetID == 1)
+        if (taggedSceneManager.GetComponent<Tracking>().isTracking && taggedSceneManager.GetComponent<Tracking>().TargetID == 1)
         {
             // && binds before ||, so this is either a touch beginning or a mouse click.
             if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began || Input.GetMouseButtonDown(0) )
@@ -137,7 +137,7 @@ public class Game1 : MonoBehaviour {
     {
         // While the card is seen, UI shows and apples get physics; when lost, UI hides and apples
         // freeze so they do not fall with no target in view.
-        if (t.GetComponent<Tracking>().isTracking && t.GetComponent<Tracking>().TargetID == 1){
+        if (taggedSceneManager.GetComponent<Tracking>().isTracking && taggedSceneManager.GetComponent<Tracking>().TargetID == 1){
             ProgresBar[0].SetActive(true);
             ProgresBar[1].SetActive(true);
             ProgresBar[2].SetActive(true);

@@ -25,10 +25,10 @@ public class Game2 : MonoBehaviour {
     private Vector3 offset; 
     private bool finishGame;
     private int nFish;
-    private GameObject t;
+    private GameObject taggedSceneManager;
 
 	void Start () {
-        t = GameObject.FindGameObjectWithTag("SceneManager");
+        taggedSceneManager = GameObject.FindGameObjectWithTag("SceneManager");
         for (int i = 0; i < Fish.Length; i++)
         {
             GameObject a = Instantiate(Fish[i]) as GameObject;
@@ -66,7 +66,7 @@ public class Game2 : MonoBehaviour {
     }
 
     void Touching(){
-        if (t.GetComponent<Tracking>().isTracking && t.GetComponent<Tracking>().TargetID == 2) 
+        if (taggedSceneManager.GetComponent<Tracking>().isTracking && taggedSceneManager.GetComponent<Tracking>().TargetID == 2) 
         {
             if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began || Input.GetMouseButtonDown(0))
             {
@@ -177,7 +177,7 @@ public class Game2 : MonoBehaviour {
 
     private void CheckTracking()
     {
-        if (t.GetComponent<Tracking>().isTracking && t.GetComponent<Tracking>().TargetID == 2){
+        if (taggedSceneManager.GetComponent<Tracking>().isTracking && taggedSceneManager.GetComponent<Tracking>().TargetID == 2){
             
             ProgresBar[0].SetActive(true);
             ProgresBar[1].SetActive(true);

@@ -33,10 +33,10 @@ public class Game3 : MonoBehaviour {
     private GameObject[] bberry3 = new GameObject[9];
     private int nBush = 0;
     private bool finishGame;
-    private GameObject t;
+    private GameObject taggedSceneManager;
 
 	void Start () {
-        t = GameObject.FindGameObjectWithTag("SceneManager");
+        taggedSceneManager = GameObject.FindGameObjectWithTag("SceneManager");
         // A hint arrow is spawned under the game and destroyed once bush 3 is emptied.
         arrow = Instantiate(parrow) as GameObject;
         arrow.transform.SetParent(transform);
@@ -81,7 +81,7 @@ public class Game3 : MonoBehaviour {
 	}
 
     void Touching(){
-        if (t.GetComponent<Tracking>().isTracking && t.GetComponent<Tracking>().TargetID == 3)
+        if (taggedSceneManager.GetComponent<Tracking>().isTracking && taggedSceneManager.GetComponent<Tracking>().TargetID == 3)
         {
             if (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began || Input.GetMouseButtonDown(0))
             {
@@ -236,7 +236,7 @@ public class Game3 : MonoBehaviour {
 
     void CheckTracking()
     {
-        if (t.GetComponent<Tracking>().isTracking && t.GetComponent<Tracking>().TargetID == 3){
+        if (taggedSceneManager.GetComponent<Tracking>().isTracking && taggedSceneManager.GetComponent<Tracking>().TargetID == 3){
             ProgresBar[0].SetActive(true);
             ProgresBar[1].SetActive(true);
             ProgresBar[2].SetActive(true);
